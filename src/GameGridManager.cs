@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-public class GameGridManager : MonoBehaviour
+public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 {
 	Dictionary<int, GamePiece> m_Grid = new Dictionary<int, GamePiece>();
 	Dictionary<int, Vector2> m_GridPositions = new Dictionary<int, Vector2>();
@@ -452,7 +452,7 @@ public class GameGridManager : MonoBehaviour
 				}
 				else
 				{
-					m_GameStateMachine.SetState((int)GameStateMachine.GAME_STATE.GAME_TIMEOUT);
+					m_GameStateMachine.SetState(g_Constants.GAME_STATE_GAME_OVER);
 					return;
 				}
 			}
@@ -512,7 +512,7 @@ public class GameGridManager : MonoBehaviour
 
 			m_PiecesToCheckAround.Clear();
 			m_NewStartingPoints.Clear();
-			m_GameStateMachine.SetState((int)GameStateMachine.GAME_STATE.SELECTION_CONFIRMED);
+			m_GameStateMachine.SetState(g_Constants.GAME_STATE_WAIT_FOR_RES_OR_COL);
 
 			foreach(GamePiece piece in m_PiecesToCollapse.Values)
 			{
@@ -632,7 +632,7 @@ public class GameGridManager : MonoBehaviour
 		// The collapse is done once no piece differs from the collapse point in x, y or position.
 		if (m_Horizontal.Equals(true) && m_Vertical.Equals(true) && m_Position.Equals(true))
 		{
-			m_GameStateMachine.SetState((int)GameStateMachine.GAME_STATE.PIECES_COLLAPESED);
+			m_GameStateMachine.SetState(g_Constants.GAME_STATE_CLEAR_COLLAPSED_SET);
 			m_Horizontal = false;
 			m_Vertical = true;
 			m_Position = true;
@@ -699,7 +699,7 @@ public class GameGridManager : MonoBehaviour
 				}
 				else
 				{
-					m_GameStateMachine.SetState((int)GameStateMachine.GAME_STATE.GAME_TIMEOUT);
+					m_GameStateMachine.SetState(g_Constants.GAME_STATE_GAME_OVER);
 					return;
 				}
 			}
@@ -755,7 +755,7 @@ public class GameGridManager : MonoBehaviour
 
 			m_PiecesToCheckAround.Clear();
 			m_NewStartingPoints.Clear();
-			m_GameStateMachine.SetState((int)GameStateMachine.GAME_STATE.SELECTION_CONFIRMED);
+			m_GameStateMachine.SetState(g_Constants.GAME_STATE_WAIT_FOR_RES_OR_COL);
 
 			foreach(GamePiece piece in m_PiecesToCollapse.Values)
 			{

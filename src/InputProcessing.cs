@@ -54,7 +54,7 @@ public class InputProcessing : MonoBehaviour
 		{
 			// Selecting: a tap on a piece selects it only if UpdateNeibghouringPieces reports at
 			// least one matching neighbour; a lone piece is ignored.
-			case GameStateMachine.States.P_SELECTING:
+			case g_Constants.GAME_STATE_WAIT_FOR_SEL:
 			{
 				if(Input.GetMouseButtonDown(0))
 				{
@@ -80,7 +80,7 @@ public class InputProcessing : MonoBehaviour
 								    m_GameGridManager.GetGamePieces() [el.Key].m_SelectedFlag = true;
 								    m_GameGridManager.GetGamePieces()[el.Key].m_FirstSelectedFlag = true; 
 								    m_GameGridManager.GetGamePieces()[el.Key].UpdatePieceColor();
-								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PIECE_SELECTED);
+								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_PIECE_SELECTED);
 								
 								    if(PlayerPrefs.GetInt("g_SoundKey") ==1)
 								    {
@@ -120,7 +120,7 @@ public class InputProcessing : MonoBehaviour
 								    m_GameGridManager.GetGamePieces() [el.Key].m_SelectedFlag = true;
 								    m_GameGridManager.GetGamePieces()[el.Key].m_FirstSelectedFlag = true; 
 								    m_GameGridManager.GetGamePieces()[el.Key].UpdatePieceColor();
-								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PIECE_SELECTED);
+								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_PIECE_SELECTED);
 									
 								    if(PlayerPrefs.GetInt("g_SoundKey") ==1)
 								    {
@@ -140,7 +140,7 @@ public class InputProcessing : MonoBehaviour
 			
 			// Collapsing: a tap on a selected piece in m_PiecesToCollapse becomes the collapse
 			// point; a tap on any other piece cancels via P_PIECE_REMOVE.
-			case GameStateMachine.States.P_PIECE_COLLAPSING:
+			case g_Constants.GAME_STATE_WAIT_FOR_RES_OR_COL:
 			{
 			 
 				if(Input.GetMouseButtonDown(0))
@@ -163,7 +163,7 @@ public class InputProcessing : MonoBehaviour
 							    {
 									m_GameGridManager.SetCollapsePoint(el.Key);
 								   
-								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PLACING_PIECES);
+								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_COLLAPSE_SELECTION);
 								    return;
 							   }
 								   
@@ -172,7 +172,7 @@ public class InputProcessing : MonoBehaviour
 							   
 							// Reached for unselected pieces and for selected pieces not in
 							// m_PiecesToCollapse; taps on empty space change nothing.
-							g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PIECE_REMOVE);
+							g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_RESET_SELECTION);
 						   
 							return;
 						}
@@ -198,14 +198,14 @@ public class InputProcessing : MonoBehaviour
 							    {
 									m_GameGridManager.SetCollapsePoint(el.Key);
 								   
-								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PLACING_PIECES);
+								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_COLLAPSE_SELECTION);
 									return;
 							   }
 								   
 						   }
 						   
 							   
-							g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(GameStateMachine.States.P_PIECE_REMOVE);
+							g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_RESET_SELECTION);
 							return;
 						}
 				   

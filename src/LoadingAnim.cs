@@ -79,7 +79,7 @@ public class LoadingAnim : MonoBehaviour
                 transform.GetChild(transform.childCount - 1).localPosition = GetPosition(transform.GetChild(transform.childCount - 1).gameObject.GetComponent<Base>().m_R, transform.GetChild(transform.childCount - 1).gameObject.GetComponent<Base>().m_Phi);
                 transform.GetChild(transform.childCount - 1).localRotation = Quaternion.Euler(GetAngles(transform.GetChild(transform.childCount - 1).gameObject.GetComponent<Base>().m_Phi - 90));
                 print("DONE_LOADING");
-                g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TITLE_SCREEN);
+                g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_TITLE);
             }
         }
 	}

@@ -48,7 +48,7 @@ public class SimpleColorPicker : MonoBehaviour
     public Color m_ColorSelectedLevel14;
 }
 
-public class ReferenceManager : MonoBehaviour 
+public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
 {
     //for quick reference of various elements in the game
     //these can be called in any other script
@@ -95,7 +95,7 @@ public class ReferenceManager : MonoBehaviour
     public void SetStatePlay()
     {
         m_TheStateMachine.SetGameMode(0);
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_START_NEW_GAME_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     void Update()
@@ -115,17 +115,17 @@ public class ReferenceManager : MonoBehaviour
         m_TheStateMachine.SetMaxLevel(4);
         m_TheStateMachine.ClearSpawningchance();
 
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TITLE_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_TITLE);
     }
 
     public void OptionsScreen()
     {
         switch (m_TheStateMachine.GetState())
         {
-            case g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TITLE_SCREEN:
+            case g_Constants.GAME_STATE_TITLE:
                 SetStateOptions();   
                 break;
-            case g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_RUNNING:
+            case g_Constants.GAME_STATE_WAIT_FOR_SEL:
                 SetStatePause();       
                 break;
         }
@@ -133,17 +133,17 @@ public class ReferenceManager : MonoBehaviour
 
     void SetStateOptions()
     {
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_OPTIONS_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_OPTIONS_MENU);
     }
 
     void SetStatePause()
     {
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_PAUSE_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_IN_GAME_PAUSE);
     }
 
     public void SetStateSelectGameMode()
     {
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_NEW_OR_CONTINUE_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_SELECT_MODE);
     }
 
     public void Resume()
@@ -159,11 +159,11 @@ public class ReferenceManager : MonoBehaviour
 
         switch (m_TheStateMachine.GetState())
         {
-            case g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_OPTIONS_SCREEN:
-                m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TITLE_SCREEN);  
+            case g_Constants.GAME_STATE_OPTIONS_MENU:
+                m_TheStateMachine.SetState(g_Constants.GAME_STATE_TITLE);  
                 break;
-            case g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_PAUSE_SCREEN:
-                m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_RUNNING);
+            case g_Constants.GAME_STATE_IN_GAME_PAUSE:
+                m_TheStateMachine.SetState(g_Constants.GAME_STATE_WAIT_FOR_SEL);
                 break;      
         }
     }
@@ -180,21 +180,21 @@ public class ReferenceManager : MonoBehaviour
         m_TheStateMachine.ClearSpawningchance();
         m_TheStateMachine.SetMaxLevel(4);
 
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_START_NEW_GAME_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     public void StartArcadeMode()
     {
         m_TheStateMachine.SetGameMode(1);
         m_TheStateMachine.SetMaxLevel(4);
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_START_NEW_GAME_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     public void StartFlashMode()
     {
         m_TheStateMachine.SetGameMode(2);
         m_TheStateMachine.SetMaxLevel(4);
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_START_NEW_GAME_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     public void RestorePurchases()
@@ -228,7 +228,7 @@ public class ReferenceManager : MonoBehaviour
 
     public void BeginTutorial()
     {
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TUTORIAL_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_TUTORIAL);
     }
 
     public void ToggleSound()
@@ -243,7 +243,7 @@ public class ReferenceManager : MonoBehaviour
 
     public void SetStateGooglePlay()
     {
-        m_TheStateMachine.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_GOOGLE_PLAY_SCREEN);
+        m_TheStateMachine.SetState(g_Constants.GAME_STATE_GOOGLE_PLAY);
     }
 
     public void ShowBoards()
@@ -267,6 +267,6 @@ public class ReferenceManager : MonoBehaviour
     public void CancelQuitGame()
     {
         Application.CancelQuit();
-        g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_SingletonMonoBehaviour<GameStateMachine>.eGameState.GS_TITLE_SCREEN);
+        g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_TITLE);
     }
 }
