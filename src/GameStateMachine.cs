@@ -2455,7 +2455,7 @@ public class GameStateMachine : BasicStateMachine
 			
 			case STATE_GAME_MODES:
 			{
-				GameObject menu = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "MainMenu");
+				GameObject menu = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "GameModesMenu");
 				menu.SetActive(false);
 				break;
 			}

@@ -48,7 +48,7 @@ namespace UnityEngine
 		// A new launch: an empty scene, the preferences read from prefs_file, the network reachable.
 		public static void Launch(string data_path, string prefs_file, int seed)
 		{
-			foreach (GameObject go in s_Objects)
+			foreach (GameObject go in s_Objects.ToList())
 				Destroyed(go);
 			s_Objects.Clear();
 			s_ToDestroy.Clear();
