@@ -16,7 +16,7 @@ public static class Game
 {
 	public static readonly string Prefs = Path.Combine(Path.GetTempPath(), "get12-tests-" + Environment.ProcessId + ".txt");
 
-	public static void Launch(bool keep_prefs = false, int seed = 1)
+	public static void Launch(bool keep_prefs = false, NetworkReachability network = NetworkReachability.ReachableViaLocalAreaNetwork)
 	{
 		if (!keep_prefs)
 			File.Delete(Prefs);
@@ -24,7 +24,7 @@ public static class Game
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "src", "SpawningChance")))
 			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Engine.Launch(Path.Combine(dir, "src"), Prefs, seed);
+		Engine.Launch(Path.Combine(dir, "src"), Prefs, 1, network);
 		Run(() => State == g_Constants.GAME_STATE_TITLE, 400);
 	}
 
@@ -116,6 +116,15 @@ public static class Game
 	public static int AnyGroupKey()
 	{
 		return Pieces.Keys.First(key => Group(key).Count > 1);
+	}
+
+	// Ends the game from a board where no two equal pieces touch, through a pause and a resume.
+	public static void EndGame()
+	{
+		SetLevels(NoMoves);
+		Press("Pause");
+		Press("Resume");
+		Assert.Equal(g_Constants.GAME_STATE_GAME_OVER, State);
 	}
 
 	public static void Select(int key)

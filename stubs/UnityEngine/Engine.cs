@@ -45,8 +45,9 @@ namespace UnityEngine
 			Finished = true;
 		}
 
-		// A new launch: an empty scene, the preferences read from prefs_file, the network reachable.
-		public static void Launch(string data_path, string prefs_file, int seed)
+		// A new launch: an empty scene, the preferences read from prefs_file, the network reachable
+		// unless a test takes it away.
+		public static void Launch(string data_path, string prefs_file, int seed, NetworkReachability network = NetworkReachability.ReachableViaLocalAreaNetwork)
 		{
 			foreach (GameObject go in s_Objects.ToList())
 				Destroyed(go);
@@ -59,7 +60,7 @@ namespace UnityEngine
 			Random.InitState(seed);
 			PlayerPrefs.Load(prefs_file);
 			Application.dataPath = data_path;
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Application.internetReachability = network;
 			Social.Active = null;
 			AndroidJavaObject.s_Activity = null;
 			Soomla.Store.SoomlaStore.Reset();

@@ -41,6 +41,7 @@ namespace Soomla.Store.Example
 
             StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreInitialized;
             StoreEvents.OnMarketPurchaseStarted += onMarketPurchaseStarted;
+            StoreEvents.OnMarketPurchase += onMarketPurchase;
             StoreEvents.OnMarketPurchaseCancelled += onMarketPurchaseCancelled;
             StoreEvents.OnItemPurchaseStarted += onItemPurchaseStarted;
             StoreEvents.OnItemPurchased += onItemPurchased;
