@@ -229,9 +229,11 @@ public class GamePiece : MonoBehaviour
 		}
 		else
 		{
-			// On arrival the piece takes over the stepping stone's key. Later calls then measure
-			// from there and move on toward the collapse point.
+			// On arrival the piece takes over the stepping stone's key and sits exactly on it, since
+			// the collapse check compares positions exactly. Later calls then measure from there and
+			// move on toward the collapse point.
 			m_PieceKey = t_key2;
+			transform.position = m_GridManager.GetGamePiecePositions()[t_key2];
 			
 			GetComponent<Renderer>().enabled = false;
 			GetComponentInChildren<TextMesh>().GetComponent<Renderer>().enabled = false;

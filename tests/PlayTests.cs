@@ -88,6 +88,29 @@ public class PlayTests : System.IDisposable
 		Assert.Equal(new List<int> { 1, 2, 3, 4, 1 }, Game.Machine.GetSpawningChance());
 	}
 
+	// A long game with random groups and merge points: every merge takes the whole group, scores
+	// its level times its size, and leaves a full grid at rest, until the game is over.
+	[Fact]
+	public void LongGameKeepsMergingAndRefilling()
+	{
+		UnityEngine.Random.InitState(4);
+		Game.StartGame("Normal");
+		for (int merges = 0; merges < 60 && Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL; merges++)
+		{
+			List<int> keys = Game.Pieces.Keys.Where(k => Game.Group(k).Count > 1).ToList();
+			List<int> group = Game.Group(keys[UnityEngine.Random.Range(0, keys.Count)]);
+			int target = group[UnityEngine.Random.Range(0, group.Count)];
+			int score = Game.Machine.GetScore() + Game.Pieces[target].m_PieceLevel * group.Count;
+			Game.Select(target);
+			Assert.Equal(group, GameGridManager.g_Instance.m_PiecesToCollapse.Keys.OrderBy(k => k));
+			Game.TapKey(target);
+			Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL || Game.State == g_Constants.GAME_STATE_GAME_OVER, 600);
+			Assert.Equal(score, Game.Machine.GetScore());
+			if (Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL)
+				Assert.Equal(25, Engine.Show().Count(line => line.StartsWith("piece ")));
+		}
+	}
+
 	[Fact]
 	public void TapOutsideTheSelectionCancelsIt()
 	{
@@ -108,9 +131,11 @@ public class PlayTests : System.IDisposable
 	{
 		Game.StartGame("Arcade");
 		Game.SetLevels(Game.NoMoves);
+		Game.Pieces[44].m_PieceLevel = Game.Pieces[34].m_PieceLevel;
 		Game.Press("Pause");
 		Game.Press("Resume");
-		Assert.Equal(g_Constants.GAME_STATE_GAME_OVER, Game.State);
+		Assert.Equal(g_Constants.GAME_STATE_WAIT_FOR_SEL, Game.State);
+		Game.EndGame();
 		Assert.True(GameObject_("GameOver").activeSelf);
 		Assert.DoesNotContain(Engine.Show(), line => line.StartsWith("piece "));
 		Game.Press("PlayAgain");
