@@ -64,7 +64,7 @@ public class PlayTests : System.IDisposable
 		               1, 2, 1, 4, 2,
 		               4, 1, 2, 1, 4);
 		Game.Merge(1);
-		Assert.Equal("12", GameStateMachine_Score());
+		Assert.Equal(12, Game.Machine.GetScore());
 		Assert.Equal(4, Game.Pieces[1].m_PieceLevel);
 		Assert.Equal(25, Game.Pieces.Values.Count(p => p != null && p.gameObject.activeSelf));
 		// the column above the merged pieces fell by one row
@@ -76,7 +76,7 @@ public class PlayTests : System.IDisposable
 	}
 
 	[Fact]
-	public void MergePastTheMaxLevelLoadsThatLevelsSpawningBlock()
+	public void MergePastTheMaxLevelLoadsItsSpawningBlockAndPostsItsAchievement()
 	{
 		Game.StartGame("Normal");
 		Game.SetLevels(Game.NoMoves);
@@ -86,6 +86,9 @@ public class PlayTests : System.IDisposable
 		Assert.Equal(5, Game.Pieces[0].m_PieceLevel);
 		Assert.Equal(5, Game.Machine.GetMaxLevel());
 		Assert.Equal(new List<int> { 1, 2, 3, 4, 1 }, Game.Machine.GetSpawningChance());
+		Assert.Equal(1, PlayerPrefs.GetInt(g_Constants.GET_FIVE));
+		Assert.False(PlayerPrefs.HasKey(g_Constants.GET_SIX));
+		Assert.Equal(100, ((GooglePlayGames.PlayGamesPlatform)Social.Active).Achievements["YOUR_ACHIEVEMENT_ID_GET_FIVE"]);
 	}
 
 	// A long game with random groups and merge points: every merge takes the whole group, scores
@@ -136,12 +139,12 @@ public class PlayTests : System.IDisposable
 		Game.Press("Resume");
 		Assert.Equal(g_Constants.GAME_STATE_WAIT_FOR_SEL, Game.State);
 		Game.EndGame();
-		Assert.True(GameObject_("GameOver").activeSelf);
+		Assert.True(BkgChild("GameOver").activeSelf);
 		Assert.DoesNotContain(Engine.Show(), line => line.StartsWith("piece "));
 		Game.Press("PlayAgain");
 		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL);
 		Assert.Equal(g_Constants.MODE_ARCADE, Game.Machine.GetGameMode());
-		Assert.False(GameObject_("GameOver").activeSelf);
+		Assert.False(BkgChild("GameOver").activeSelf);
 		Assert.Equal(25, Engine.Show().Count(line => line.StartsWith("piece ")));
 	}
 
@@ -152,7 +155,7 @@ public class PlayTests : System.IDisposable
 		Assert.True(Game.Shows("text Timer: 03:00") || Game.Shows("text Timer: 02:59"));
 		Engine.Wait(90);
 		Assert.True(Game.Shows("text Timer: 02:58"));
-		float fill = GameObject_("TimerImage").GetComponent<UnityEngine.UI.Image>().fillAmount;
+		float fill = BkgChild("TimerImage").GetComponent<UnityEngine.UI.Image>().fillAmount;
 		Assert.InRange(fill, 0.98f, 0.995f);
 		Game.Run(() => Game.State == g_Constants.GAME_STATE_GAME_OVER, 180 * 60);
 		Assert.Empty(Game.Pieces);
@@ -164,7 +167,7 @@ public class PlayTests : System.IDisposable
 	public void FlashGivesTwoSecondsAMoveRefilledAfterEachMerge()
 	{
 		Game.StartGame("Flash");
-		UnityEngine.UI.Image timer = GameObject_("TimerImageFlash").GetComponent<UnityEngine.UI.Image>();
+		UnityEngine.UI.Image timer = BkgChild("TimerImageFlash").GetComponent<UnityEngine.UI.Image>();
 		Assert.True(timer.gameObject.activeInHierarchy);
 		Game.Merge(Game.AnyGroupKey());
 		Engine.Wait(1);
@@ -178,7 +181,8 @@ public class PlayTests : System.IDisposable
 		Game.StartGame("Arcade");
 		Engine.Wait(30);
 		List<int> levels = Game.Pieces.Values.Select(p => p.m_PieceLevel).ToList();
-		string time = Engine.Show().First(line => line.StartsWith("text Timer"));
+		UnityEngine.UI.Image timer = BkgChild("TimerImage").GetComponent<UnityEngine.UI.Image>();
+		float fill = timer.fillAmount;
 		Game.Press("Pause");
 		List<string> shown = Engine.Show();
 		Assert.Subset(shown.ToHashSet(), new HashSet<string> { "button Hints", "button Home", "button Restart", "button Resume" });
@@ -189,7 +193,7 @@ public class PlayTests : System.IDisposable
 		Game.Press("Resume");
 		Assert.Equal(g_Constants.GAME_STATE_WAIT_FOR_SEL, Game.State);
 		Assert.Equal(levels, Game.Pieces.Values.Select(p => p.m_PieceLevel));
-		Assert.Contains(time.Replace("02:59", "02:58"), Engine.Show().Select(line => line.Replace("02:59", "02:58")));
+		Assert.InRange(timer.fillAmount, fill - 0.001f, fill);
 		GamePiece first = Game.Pieces[0];
 		Game.Press("Pause");
 		Game.Press("Restart");
@@ -271,14 +275,9 @@ public class PlayTests : System.IDisposable
 		Engine.Tap(p.x, p.y);
 	}
 
-	private static GameObject GameObject_(string name)
+	private static GameObject BkgChild(string name)
 	{
 		GameObject bkg = (GameObject)ReferenceManager.g_Instance.m_GameScreenObjects.Find(o => o.name == "GameBkg");
 		return bkg.transform.FindChild(name).gameObject;
-	}
-
-	private static string GameStateMachine_Score()
-	{
-		return Game.Machine.GetScore().ToString();
 	}
 }

@@ -172,19 +172,6 @@ public class ServiceTests : IDisposable
 	}
 
 	[Fact]
-	public void MergeToLevelFivePostsItsAchievement()
-	{
-		Game.StartGame("Normal");
-		Game.SetLevels(Game.NoMoves);
-		Game.Pieces[0].m_PieceLevel = 4;
-		Game.Pieces[1].m_PieceLevel = 4;
-		Game.Merge(1);
-		Assert.Equal(1, PlayerPrefs.GetInt(g_Constants.GET_FIVE));
-		Assert.False(PlayerPrefs.HasKey(g_Constants.GET_SIX));
-		Assert.Equal(100, ((PlayGamesPlatform)Social.Active).Achievements["YOUR_ACHIEVEMENT_ID_GET_FIVE"]);
-	}
-
-	[Fact]
 	public void ShareStartsAnAndroidShareIntent()
 	{
 		Game.StartGame("Normal");
