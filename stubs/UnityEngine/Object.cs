@@ -1,6 +1,7 @@
 // Stand-in of Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour and
 // Transform. Only what the game's scripts, the scene class and the player use. The frame loop that
-// drives these objects is in Engine.cs.
+// drives these objects is in Engine.cs. Unlike Unity, GetComponentInChildren also looks in inactive
+// children, and a parent's rotation does not move its children.
 using System;
 using System.Collections;
 using System.Collections.Generic;
