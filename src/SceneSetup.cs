@@ -122,7 +122,7 @@ public static class SceneSetup
 		rm.m_Share = MakeButton("Share", bkg.transform, rm.LogInWithFB, true);
 		rm.m_ScoreText = MakeText("Score", bkg.transform, "0", true);
 		rm.m_Tut1 = MakeText("Tut1", bkg.transform, "Tap a blinking piece", false);
-		rm.m_Tut2 = MakeText("Tut2", bkg.transform, "Tap the other one to merge them", false);
+		rm.m_Tut2 = MakeText("Tut2", bkg.transform, "Tap the marked piece to merge them", false);
 		rm.m_Tut3 = MakeText("Tut3", bkg.transform, "Tap a blinking piece", false);
 		rm.m_Tut4 = MakeText("Tut4", bkg.transform, "Tap the marked piece to merge the group there", false);
 		rm.m_TutOver = Make("TutorialOver", bkg.transform, false);

@@ -248,6 +248,7 @@ public class PlayTests : System.IDisposable
 			Assert.Equal(1, Tutorial(15).m_PieceLevel);
 			Assert.Equal(1, Tutorial(20).m_PieceLevel);
 			TapTutorial(20);
+			Assert.True(Game.Shows("text Tut2: Tap the marked piece to merge them"));
 			TapTutorial(15);
 			Engine.Wait(2);
 			Assert.Equal(2, Tutorial(15).m_PieceLevel);
