@@ -8,8 +8,8 @@ using GoogleMobileAds.Api;
 
 
 /// <summary>
-/// Owns one banner and one interstitial at a time; each Request call replaces the stored instance
-/// without destroying the previous one.
+/// Owns one banner and one interstitial at a time; each Request call destroys the stored instance
+/// before it replaces it.
 /// </summary>
 public class AdManager : MonoBehaviour {
 
@@ -54,6 +54,9 @@ public class AdManager : MonoBehaviour {
 		}
 	
         string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
+		if(bannerView != null){
+			bannerView.Destroy ();
+		}
         bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
 
 		// Handlers are attached before LoadAd so the load result events are not missed.
@@ -86,6 +89,9 @@ public class AdManager : MonoBehaviour {
 		
         // A new InterstitialAd is created on every call; an interstitial can be shown once, so it
         // is requested again for each show.
+		if(interstitial != null){
+			interstitial.Destroy ();
+		}
         interstitial = new InterstitialAd(adUnitId);
 		interstitial.AdLoaded += HandleInterstitialLoaded;
         interstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;

@@ -84,7 +84,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 	{
 		foreach(GamePiece piece in m_Grid.Values)
 		{
-			Destroy(piece);
+			Destroy(piece.gameObject);
 		}
 		m_Grid.Clear();
 
@@ -212,10 +212,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 					int.TryParse(i.ToString() + j.ToString(), out key);
 					if (m_Grid.ContainsKey(key))
 					{
-						// The assignment inside Random.Range first writes Count - 1 into the
-						// level, then the exclusive upper bound means the last list entry is never
-						// chosen.
-						m_Grid[key].m_PieceLevel = m_GameStateMachine.GetSpawningChance()[Random.Range(0, m_Grid[key].m_PieceLevel = m_GameStateMachine.GetSpawningChance().Count - 1)];
+						m_Grid[key].m_PieceLevel = m_GameStateMachine.GetSpawningChance()[Random.Range(0, m_GameStateMachine.GetSpawningChance().Count)];
 					}
 				}
 			}
@@ -532,15 +529,13 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 		new_list.Clear();
 
-		foreach (bool is_checked in m_PiecesToCheckAround.Values)
+		foreach (KeyValuePair<int, bool> is_checked in m_PiecesToCheckAround)
 		{
-			if (is_checked.Equals(true))
+			if (is_checked.Value.Equals(true))
 			{
-				// FirstOrDefault on Value == true always finds the first checked key, so each pass
-				// removes only that same key, not each checked one.
-				if (m_NewStartingPoints.Contains(m_PiecesToCheckAround.FirstOrDefault(obj => obj.Value == is_checked).Key).Equals(true))
+				if (m_NewStartingPoints.Contains(is_checked.Key).Equals(true))
 				{
-					m_NewStartingPoints.Remove(m_PiecesToCheckAround.FirstOrDefault(obj => obj.Value == is_checked).Key);
+					m_NewStartingPoints.Remove(is_checked.Key);
 				}
 			}
 		}
@@ -634,8 +629,8 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			m_GameStateMachine.SetState(g_Constants.GAME_STATE_CLEAR_COLLAPSED_SET);
 			m_Horizontal = false;
-			m_Vertical = true;
-			m_Position = true;
+			m_Vertical = false;
+			m_Position = false;
 
 			// Sound plays only when the stored preference value is exactly 1.
 			if (PlayerPrefs.GetInt("g_SoundKey") == 1)
@@ -775,13 +770,13 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 		new_list.Clear();
 
-		foreach (bool is_checked in m_PiecesToCheckAround.Values)
+		foreach (KeyValuePair<int, bool> is_checked in m_PiecesToCheckAround)
 		{
-			if (is_checked.Equals(true))
+			if (is_checked.Value.Equals(true))
 			{
-				if (m_NewStartingPoints.Contains(m_PiecesToCheckAround.FirstOrDefault(obj => obj.Value == is_checked).Key).Equals(true))
+				if (m_NewStartingPoints.Contains(is_checked.Key).Equals(true))
 				{
-					m_NewStartingPoints.Remove(m_PiecesToCheckAround.FirstOrDefault(obj => obj.Value == is_checked).Key);
+					m_NewStartingPoints.Remove(is_checked.Key);
 				}
 			}
 		}

@@ -155,7 +155,7 @@ public class GamePiece : MonoBehaviour
 			}
 		}
 		
-		return m_NeibghouringPieces;
+		return m_NeibghouringTranslations;
 	}
 	
 	public void AnimateCollapse()

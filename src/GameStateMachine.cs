@@ -50,6 +50,8 @@ public class GameStateMachine : BasicStateMachine
 	/// left by the previous one.
 	/// </summary>
 	private float m_Timer = 0.0f;
+	// The running piece generation, kept so that STATE_RANDOMISE can stop it.
+	private System.Collections.IEnumerator m_GeneratePieces;
 	/// <summary>
 	/// Flat list of ints read from the spawning-chance XML for the current max level. Loads only
 	/// ever append to it, so it is emptied through ClearSpawningchance whenever a game ends.
@@ -660,7 +662,7 @@ public class GameStateMachine : BasicStateMachine
 		m_ArcadeTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/180.0f);	
 		if( m_ArcadeTimer.fillAmount >= 0.5f )
 		{
-			m_ArcadeTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, m_ArcadeTimer.fillAmount/4.0f);
+			m_ArcadeTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_ArcadeTimer.fillAmount - 0.5f) * 2.0f);
 		}
 		else 
 		{
@@ -683,7 +685,7 @@ public class GameStateMachine : BasicStateMachine
 		m_FlashTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/2.0f);
 		if( m_FlashTimer.fillAmount >= 0.5f )
 		{
-			m_FlashTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, m_FlashTimer.fillAmount/4.0f);
+			m_FlashTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_FlashTimer.fillAmount - 0.5f) * 2.0f);
 		}
 		else 
 		{
@@ -789,7 +791,7 @@ public class GameStateMachine : BasicStateMachine
 				// Until then it reshuffles every frame via RandomisePieces.
 				if(m_GameGridManager.m_GeneratePiecesFlag.Equals(true) && m_GameGridManager.CheckPieces().Equals(true))
 				{
-					StopCoroutine(m_GameGridManager.GeneratePices());
+					StopCoroutine(m_GeneratePieces);
 					
 					foreach (KeyValuePair<int,GamePiece> item in m_GameGridManager.GetGamePieces()) 
 					{
@@ -1140,9 +1142,9 @@ public class GameStateMachine : BasicStateMachine
 				GameObject gp2 = bkg.transform.FindChild("GamePiece(Clone) 15").gameObject;
 				
 				// Blink clock. Every 1.2 s m_Color flips, so the highlighted pieces fade to red
-				// and back.
+				// and back. UpdateTimers sets the clock back to 1.2 on the frame it runs out.
 				m_Timer = UpdateTimers (m_Timer, 1.2f);
-				if( m_Timer <= 0.01f )
+				if( m_Timer == 1.2f )
 				{
 					if( m_Color == true )
 					{
@@ -1159,19 +1161,19 @@ public class GameStateMachine : BasicStateMachine
 					// Lerp with about one frame's delta per call eases the colour a little each
 					// frame, never jumping straight to the target.
 					gp1.GetComponent<Renderer>().material.color = Color.Lerp(gp1.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
-					gp2.GetComponent<Renderer>().material.color = Color.Lerp(gp1.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
+					gp2.GetComponent<Renderer>().material.color = Color.Lerp(gp2.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 				}
 				else 
 				{
 					gp1.GetComponent<Renderer>().material.color = Color.Lerp(gp1.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel1, 1.0f * Time.smoothDeltaTime);
-					gp2.GetComponent<Renderer>().material.color = Color.Lerp(gp1.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel1, 1.0f * Time.smoothDeltaTime);
+					gp2.GetComponent<Renderer>().material.color = Color.Lerp(gp2.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel1, 1.0f * Time.smoothDeltaTime);
 				}
 				
 
 				if(Input.GetMouseButtonDown(0))
 				{
 					// Mouse position is flattened to x,y because the box collider's bounds are
-					// tested in 2D. The touch branch below passes the full world point.
+					// tested in 2D. The touch branch below flattens the touch point the same way.
 					if(gp1.GetComponent<BoxCollider2D>().bounds.Contains(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x,Camera.main.ScreenToWorldPoint(Input.mousePosition).y)).Equals(true) || 
 						gp2.GetComponent<BoxCollider2D>().bounds.Contains(new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x,Camera.main.ScreenToWorldPoint(Input.mousePosition).y)).Equals(true))
 					{
@@ -1190,8 +1192,8 @@ public class GameStateMachine : BasicStateMachine
 				}
 				if(Input.touchCount > 0)
 				{
-					if(gp1.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
-						gp2.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+					if(gp1.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
+						gp2.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 					{
 						gp1.GetComponent<Renderer>().material.color = g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel1;
 						gp2.GetComponent<Renderer>().material.color = g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel1;
@@ -1234,7 +1236,7 @@ public class GameStateMachine : BasicStateMachine
 				}
 				if(Input.touchCount > 0)
 				{
-					if(gp2.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+					if(gp2.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 					{
 						if(gp1.transform.position != gp2.transform.position)
 						{
@@ -1280,7 +1282,7 @@ public class GameStateMachine : BasicStateMachine
 				GameObject gp6 = bkg.transform.FindChild("GamePiece(Clone) 15").gameObject;
 				
 				m_Timer = UpdateTimers (m_Timer, 1.2f);
-				if( m_Timer <= 0.01f )
+				if( m_Timer == 1.2f )
 				{
 					if( m_Color == true )
 					{
@@ -1299,7 +1301,7 @@ public class GameStateMachine : BasicStateMachine
 					gp3.GetComponent<Renderer>().material.color = Color.Lerp(gp3.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 					gp4.GetComponent<Renderer>().material.color = Color.Lerp(gp4.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 					gp5.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
-					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
+					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp6.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 				}
 				else 
 				{
@@ -1308,7 +1310,7 @@ public class GameStateMachine : BasicStateMachine
 					gp3.GetComponent<Renderer>().material.color = Color.Lerp(gp3.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 					gp4.GetComponent<Renderer>().material.color = Color.Lerp(gp4.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 					gp5.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
-					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
+					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp6.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 				}
 				
 
@@ -1350,12 +1352,12 @@ public class GameStateMachine : BasicStateMachine
 				}
 				if(Input.touchCount > 0)
 				{
-					if(gp1.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
-						gp2.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) ||
-						gp3.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
-						gp4.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) ||
-						gp5.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
-						gp6.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+					if(gp1.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
+						gp2.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) ||
+						gp3.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
+						gp4.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) ||
+						gp5.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true) || 
+						gp6.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 					{
 						gp1.GetComponent<Renderer>().material.color = Color.white;
 						gp2.GetComponent<Renderer>().material.color = Color.white;
@@ -1399,7 +1401,7 @@ public class GameStateMachine : BasicStateMachine
 				GameObject gp6 = bkg.transform.FindChild("GamePiece(Clone) 15").gameObject;
 				
 				m_Timer = UpdateTimers (m_Timer, 1.2f);
-				if( m_Timer <= 0.01f )
+				if( m_Timer == 1.2f )
 				{
 					if( m_Color == true )
 					{
@@ -1418,7 +1420,7 @@ public class GameStateMachine : BasicStateMachine
 					gp3.GetComponent<Renderer>().material.color = Color.Lerp(gp3.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 					gp4.GetComponent<Renderer>().material.color = Color.Lerp(gp4.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 					gp5.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
-					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
+					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp6.GetComponent<Renderer>().material.color, Color.red, 1.0f * Time.smoothDeltaTime);
 				}
 				else 
 				{
@@ -1427,7 +1429,7 @@ public class GameStateMachine : BasicStateMachine
 					gp3.GetComponent<Renderer>().material.color = Color.Lerp(gp3.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 					gp4.GetComponent<Renderer>().material.color = Color.Lerp(gp4.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 					gp5.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
-					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp5.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
+					gp6.GetComponent<Renderer>().material.color = Color.Lerp(gp6.GetComponent<Renderer>().material.color, g_SingletonMonoBehaviour<SimpleColorPicker>.g_Instance.m_ColorUnselectedLevel2, 1.0f * Time.smoothDeltaTime);
 				}
 				
 				if(Input.GetMouseButtonDown(0))
@@ -1461,7 +1463,7 @@ public class GameStateMachine : BasicStateMachine
 				}
 				if(Input.touchCount > 0)
 				{
-					if(gp5.GetComponent<BoxCollider2D>().bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+					if(gp5.GetComponent<BoxCollider2D>().bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 					{
 						if(gp1.transform.position != gp5.transform.position)
 						{
@@ -1620,7 +1622,8 @@ public class GameStateMachine : BasicStateMachine
 				// label.
 				m_Score.text = "0";
 				//Start coroutine for piece generation		
-				StartCoroutine(m_GameGridManager.GeneratePices());
+				m_GeneratePieces = m_GameGridManager.GeneratePices();
+				StartCoroutine(m_GeneratePieces);
 				//When all pieces are in position....
 				m_GameGridManager.GeneratePiecePositions();
 				m_GameGridManager.InitGamePieces();

@@ -26,14 +26,16 @@ public class GooglePlayBehaviour: MonoBehaviour{
 	
 	/// <summary>
 	/// Signs in in two steps: the local user first, then the active platform, only when the first
-	/// step succeeds. Both callbacks run asynchronously.
+	/// step succeeds. Both callbacks run asynchronously; then runs once the attempt has answered,
+	/// whatever its result.
 	/// </summary>
-	public void AuthentificateUser(){
+	public void AuthentificateUser(System.Action then = null){
 	
 	
-		// Offline, sign-in is skipped silently and later posts proceed unauthenticated.
+		// Offline, sign-in is skipped silently and then runs at once, unauthenticated.
 		if(Application.internetReachability == NetworkReachability.NotReachable){
 			print ("NO INTERNET CONNECTION!!!");
+			if(then != null) then();
 			return;
 		}
 	
@@ -42,6 +44,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
             if (!success)
             {
                 print("FAIL - LOCAL USER");
+                if(then != null) then();
             }
 			else if(success == true){
 			print("SUCCESS - LOCAL USER");
@@ -57,25 +60,21 @@ public class GooglePlayBehaviour: MonoBehaviour{
 					print("SUCCESS - USER");
 					print (Social.Active);
 				}
+				if(then != null) then();
 			});
 			}
 		});
 	}
 	
 	/// <summary>
-	/// Authentication is asynchronous, so the report below is sent before sign-in has finished and
-	/// may fail on the first attempt.
+	/// Authentication is asynchronous, so when the user is not signed in the report is sent once
+	/// sign-in has answered.
 	/// </summary>
 	public void PostHighScore(){
 	
-		if(Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false){
-            AuthentificateUser();
-        }
-		
-				
-        // The score is read again inside the callback, so it can differ from the posted value if
-        // the game state changed meanwhile.
-        Social.ReportScore(g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.GetScore(), "YOUR_LEADERBOARD_ID",
+        // The score is taken now, since a new round may reset it before the server answers.
+        int score = g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.GetScore();
+        System.Action report = () => Social.ReportScore(score, "YOUR_LEADERBOARD_ID",
             (bool success) => {
             if (!success)
             {
@@ -89,21 +88,26 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 // raised, never lowered; for example, a stored 120 stays 120 when 90 is posted.
                 if (!PlayerPrefs.HasKey("g_HighScore"))
                 {
-                    PlayerPrefs.SetInt("g_HighScore", g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.GetScore());
+                    PlayerPrefs.SetInt("g_HighScore", score);
                     
                 }
                 else
                 {
-                    if (PlayerPrefs.GetInt("g_HighScore") < g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.GetScore())
+                    if (PlayerPrefs.GetInt("g_HighScore") < score)
                     {
-                        PlayerPrefs.SetInt("g_HighScore", g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.GetScore());
+                        PlayerPrefs.SetInt("g_HighScore", score);
 
                     }
                 }
             }
         });
 
-				
+		if(Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false){
+            AuthentificateUser(report);
+        }
+        else{
+            report();
+        }
 	}
 	
 	
@@ -112,11 +116,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
 	/// flag to 1 once on success; a failed post leaves the flag unset.
 	/// </summary>
 	public void PostAchievementGetFive() {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_FIVE", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_FIVE", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetFive"))
@@ -129,15 +129,19 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
 
     public void PostAchievementGetSix()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_SIX", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_SIX", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetSix"))
@@ -150,15 +154,19 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
 
     public void PostAchievementGetSeven()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_SEVEN", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_SEVEN", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetSeven"))
@@ -171,14 +179,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetEight()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_EIGHT", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_EIGHT", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetEight"))
@@ -191,14 +203,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetNine()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_NINE", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_NINE", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetNine"))
@@ -211,14 +227,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetTen()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_TEN", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_TEN", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetTen"))
@@ -231,14 +251,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetEleven()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_ELEVEN", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_ELEVEN", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetEleven"))
@@ -251,14 +275,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetTweleve()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_TWELVE", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_TWELVE", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetTwelve"))
@@ -271,14 +299,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetThirteen()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_THIRTEEN", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_THIRTEEN", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetThirteen"))
@@ -291,14 +323,18 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
     public void PostAchievementGetFourteen()
     {
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser();
-        }
-        Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_FOURTEEN", 100, (bool success) => {
+        System.Action report = () => Social.ReportProgress("YOUR_ACHIEVEMENT_ID_GET_FOURTEEN", 100, (bool success) => {
             if (success)
             {
                 if (!PlayerPrefs.HasKey("g_GetFourteen"))
@@ -311,6 +347,14 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
+        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
+        {
+            AuthentificateUser(report);
+        }
+        else
+        {
+            report();
+        }
     }
 
 

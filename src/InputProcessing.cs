@@ -101,16 +101,16 @@ public class InputProcessing : MonoBehaviour
 				
 				 // Touch is checked separately from mouse; on devices reporting both, the mouse
 				 // branch returning first prevents a double selection.
-				 if(Input.touchCount>0)
+				 if(Input.touchCount>0 && Input.GetTouch(0).phase == TouchPhase.Began)
 				{
 					 foreach(KeyValuePair<int, GamePiece> el in m_GameGridManager.GetGamePieces())
 					{
 				
 						Bounds bounds = m_GameGridManager.GetGamePieces() [el.Key].gameObject.GetComponent<BoxCollider2D>().bounds;
 				
-						// Here the full Vector3 is passed, so hits depend on the collider bounds
-						// spanning the camera's z.
-						if(bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+						// Flattened to x,y like the mouse point, since the collider's bounds
+						// are flat at z 0.
+						if(bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 						{
 							if(m_GameGridManager.GetGamePieces() [el.Key].m_SelectedFlag.Equals(false) || !m_GameGridManager.GetGamePieces()[el.Key].m_FirstSelectedFlag ) 
 							{
@@ -181,7 +181,7 @@ public class InputProcessing : MonoBehaviour
 				}
 				
 				
-				if(Input.touchCount > 0)
+				if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 				{
 								
 					foreach(KeyValuePair<int, GamePiece> el in m_GameGridManager.GetGamePieces())
@@ -189,7 +189,7 @@ public class InputProcessing : MonoBehaviour
 				
 						Bounds bounds = m_GameGridManager.GetGamePieces() [el.Key].gameObject.GetComponent<BoxCollider2D>().bounds;
 				
-						if(bounds.Contains(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
+						if(bounds.Contains((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position)).Equals(true))
 						{
 
 							if(m_GameGridManager.GetGamePieces()[el.Key].m_SelectedFlag.Equals(true))

@@ -1,7 +1,7 @@
 // Stand-in of the Google Play Games plug-in: Activate makes Social.Active a local platform that
-// signs its player in at once, accepts the scores and achievements its signed-in player reports,
-// keeps them, and prints them when its leaderboard or achievements UI is shown. No app id is
-// configured.
+// signs its player in on the next frame, accepts the scores and achievements its signed-in player
+// reports, keeps them, and prints them when its leaderboard or achievements UI is shown. No app id
+// is configured.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -79,8 +79,11 @@ namespace GooglePlayGames.BasicApi
 
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = true;
-			callback(true);
+			Engine.s_NextFrame.Add(() =>
+			{
+				authenticated = true;
+				callback(true);
+			});
 		}
 	}
 }

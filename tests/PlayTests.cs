@@ -26,6 +26,18 @@ public class PlayTests : System.IDisposable
 		Assert.False(Game.Shows("button Normal"));
 	}
 
+	// A generated grid of one level fails the check and is drawn again from every level in the
+	// spawning list.
+	[Fact]
+	public void AGridOfOneLevelIsDrawnAgain()
+	{
+		Game.Press("Play");
+		ReferenceManager.g_Instance.SetStatePlay();
+		Game.SetLevels(Enumerable.Repeat(1, 25).ToArray());
+		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL);
+		Assert.Equal(new List<int> { 1, 2, 3, 4 }, Game.Pieces.Values.Select(p => p.m_PieceLevel).Distinct().OrderBy(l => l));
+	}
+
 	[Fact]
 	public void TapSelectsTheWholeGroup()
 	{
@@ -73,6 +85,14 @@ public class PlayTests : System.IDisposable
 		Assert.Equal(2, Game.Pieces[10].m_PieceLevel);
 		Assert.Equal(2, Game.Pieces[32].m_PieceLevel);
 		Assert.Equal(25, Engine.Show().Count(line => line.StartsWith("piece ")));
+		// the next collapse too lasts till the upper piece has come down onto the merge point
+		Game.SetLevels(Game.NoMoves);
+		Game.Pieces[10].m_PieceLevel = Game.Pieces[0].m_PieceLevel;
+		GamePiece upper = Game.Pieces[10];
+		Game.Select(0);
+		Game.TapKey(0);
+		Game.Run(() => Game.State != g_Constants.GAME_STATE_COLLAPSE_SELECTION || upper.transform.position == Game.Pieces[0].transform.position);
+		Assert.Equal(g_Constants.GAME_STATE_COLLAPSE_SELECTION, Game.State);
 	}
 
 	[Fact]
@@ -125,7 +145,12 @@ public class PlayTests : System.IDisposable
 		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL);
 		Assert.Empty(GameGridManager.g_Instance.m_PiecesToCollapse);
 		Assert.DoesNotContain(Game.Pieces.Values, p => p.m_SelectedFlag);
-		Game.Merge(1);
+		// a touch selects and merges as a click does
+		Vector2 p = g_Constants.g_PiecePositions[1];
+		Engine.Touch(p.x, p.y);
+		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_RES_OR_COL);
+		Engine.Touch(p.x, p.y);
+		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL);
 		Assert.Equal(Game.NoMoves[1] * 2, Game.Machine.GetScore());
 	}
 

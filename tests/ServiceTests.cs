@@ -206,7 +206,7 @@ public class ServiceTests : IDisposable
 	}
 
 	[Fact]
-	public void WithoutNetworkNoAdsNoSignInNoStoreAndNoPostedScore()
+	public void WithoutNetworkNoAdsNoSignInNoStoreAndNoPostedScoreTillItIsBack()
 	{
 		Game.Launch(network: NetworkReachability.NotReachable);
 		Assert.False(Game.Logged("AD: "));
@@ -219,6 +219,16 @@ public class ServiceTests : IDisposable
 		Game.EndGame();
 		Assert.True(Game.Logged("POSTED !OK"));
 		Assert.False(PlayerPrefs.HasKey(g_Constants.HIGH_SCORE));
+		// back online, the next game over signs in and posts once sign-in has answered
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Game.Press("PlayAgain");
+		Game.Run(() => Game.State == g_Constants.GAME_STATE_WAIT_FOR_SEL);
+		Game.SetLevels(Game.NoMoves);
+		Game.Pieces[1].m_PieceLevel = Game.Pieces[0].m_PieceLevel;
+		Game.Merge(0);
+		Game.EndGame();
+		Engine.Wait(2);
+		Assert.Equal(2, PlayerPrefs.GetInt(g_Constants.HIGH_SCORE));
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@
 // runs frames, prints what the game logs, and runs typed commands from standard input, one a line:
 //   wait N      run N frames
 //   tap X Y     the left mouse button goes down at screen point (X, Y) for one frame
+//   touch X Y   a finger goes down at screen point (X, Y) for one frame
 //   press NAME  click the shown button named NAME, then run one frame
 //   back        the Escape key goes down for one frame
 //   show        print the shown buttons, UI texts and pieces (with their screen points)
@@ -48,6 +49,9 @@ public static class Program
 					break;
 				case "tap":
 					Engine.Tap(float.Parse(words[1]), float.Parse(words[2]));
+					break;
+				case "touch":
+					Engine.Touch(float.Parse(words[1]), float.Parse(words[2]));
 					break;
 				case "press":
 					Engine.Press(words.Length > 1 ? words[1] : "");

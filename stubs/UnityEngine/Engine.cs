@@ -20,6 +20,8 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<MonoBehaviour, IEnumerator>> s_Coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
 		private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Messages = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 		private static readonly List<string> s_Output = new List<string>();
+		// What a service answers on the next frame, before Start and Update.
+		internal static readonly List<Action> s_NextFrame = new List<Action>();
 
 		// Whether printed lines also go to standard output; the tests read Output instead.
 		public static bool Echo = true;
@@ -54,6 +56,7 @@ namespace UnityEngine
 			s_Objects.Clear();
 			s_ToDestroy.Clear();
 			s_Coroutines.Clear();
+			s_NextFrame.Clear();
 			s_Output.Clear();
 			Input.Clear();
 			Finished = false;
@@ -77,6 +80,11 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			foreach (Action answer in s_NextFrame.ToList())
+			{
+				s_NextFrame.Remove(answer);
+				Call(answer);
+			}
 			List<MonoBehaviour> behaviours = s_Objects.SelectMany(go => go.m_Components).OfType<MonoBehaviour>().ToList();
 			foreach (MonoBehaviour b in behaviours)
 			{
@@ -126,6 +134,13 @@ namespace UnityEngine
 		{
 			Input.mousePosition = new Vector3(x, y, 0);
 			Input.s_MouseDown = true;
+			RunFrame();
+		}
+
+		// A finger goes down at screen point (x, y) for one frame.
+		public static void Touch(float x, float y)
+		{
+			Input.s_Touches.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
 			RunFrame();
 		}
 

@@ -32,9 +32,15 @@ namespace UnityEngine
 		Escape = 27
 	}
 
+	public enum TouchPhase
+	{
+		Began
+	}
+
 	public struct Touch
 	{
 		public Vector2 position;
+		public TouchPhase phase;
 	}
 
 	// Holds what the player (or a test) set for the current frame only.
