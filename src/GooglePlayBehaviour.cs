@@ -102,6 +102,15 @@ public class GooglePlayBehaviour: MonoBehaviour{
             }
         });
 
+		ReportSignedIn(report);
+	}
+	
+	/// <summary>
+	/// Runs report at once when the user is signed in; else signs in first and runs it once
+	/// sign-in has answered.
+	/// </summary>
+	private void ReportSignedIn(System.Action report){
+	
 		if(Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false){
             AuthentificateUser(report);
         }
@@ -129,14 +138,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
 
     public void PostAchievementGetSix()
@@ -154,14 +156,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
 
     public void PostAchievementGetSeven()
@@ -179,14 +174,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetEight()
     {
@@ -203,14 +191,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetNine()
     {
@@ -227,14 +208,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetTen()
     {
@@ -251,14 +225,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetEleven()
     {
@@ -275,14 +242,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetTweleve()
     {
@@ -299,14 +259,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetThirteen()
     {
@@ -323,14 +276,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
     public void PostAchievementGetFourteen()
     {
@@ -347,14 +293,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
                 print("failed to post achievement");
             }
         });
-        if (Social.localUser.authenticated == false || Social.Active.localUser.authenticated == false)
-        {
-            AuthentificateUser(report);
-        }
-        else
-        {
-            report();
-        }
+        ReportSignedIn(report);
     }
 
 

@@ -1,6 +1,6 @@
 // The engine's part, done by the stand-in: it loads the game (Assembly-CSharp, as Unity names it),
 // runs its [RuntimeInitializeOnLoadMethod] methods, runs frames and feeds typed input. Each frame:
-// Start for behaviours that have not started, Update, one step of each coroutine, LateUpdate, then
+// the services' answers held from the last frame, Start for behaviours that have not started, Update, one step of each coroutine, LateUpdate, then
 // the objects destroyed during the frame go. Awake runs when a behaviour is added to an active
 // object or its object is first activated. An exception in a script is printed and the frame goes
 // on, as in Unity. The player (stubs/Player) and the tests drive the game through this class.
