@@ -124,7 +124,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 		for (int i = 0; i < g_Constants.g_PiecePositions.Length; i++)
 		{
-			t_DebugPos.Add((Vector2)Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[i]));
+			t_DebugPos.Add(Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[i]));
 		}
 
 		int index = 0;
@@ -132,7 +132,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		// insertion order of GeneratePices because no keys are removed, only set to null.
 		foreach (int id in m_Grid.Keys)
 		{
-			m_GridPositions.Add(id, (Vector2)Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[index]));
+			m_GridPositions.Add(id, Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[index]));
 			index ++;
 		}
 	}
@@ -200,9 +200,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 	//redistributes the pieces if the ration is not right
 	public void RandomisePieces()
 	{
-		bool qflag = CheckGrid();
-
-		if (qflag.Equals(false))
+		if (CheckGrid().Equals(false))
 		{
 			int key = -1;
 			for (int i = 0; i < 5; i++)
@@ -247,7 +245,6 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			piece.m_FirstSelectedFlag = false;
 			piece.m_SelectedFlag = false;
-			piece.m_FirstSelectedFlag = false;
 			piece.m_HorizontalAlignment = false;
 			piece.m_VerticalAlignment = false;
 
@@ -421,13 +418,11 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			if (piece.m_FirstSelectedFlag.Equals(true) || piece.m_SelectedFlag.Equals(true))
 			{
-				bool qflag = m_PiecesToCheckAround.ContainsKey(piece.m_PieceKey);
-				if (qflag.Equals(false))
+				if (m_PiecesToCheckAround.ContainsKey(piece.m_PieceKey).Equals(false))
 				{
 					m_PiecesToCheckAround.Add(piece.m_PieceKey, false);
 
-					bool iq = m_NewStartingPoints.Contains(piece.m_PieceKey);
-					if (iq.Equals(false))
+					if (m_NewStartingPoints.Contains(piece.m_PieceKey).Equals(false))
 					{
 						m_NewStartingPoints.Add(piece.m_PieceKey);
 					}
@@ -440,8 +435,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 					m_PiecesToCheckAround[piece.m_PieceKey] = true;
 					foreach (int neigh_piece_key in piece.m_NeibghouringPieces)
 					{
-						bool w = m_NewStartingPoints.Contains(neigh_piece_key);
-						if (w.Equals(false))
+						if (m_NewStartingPoints.Contains(neigh_piece_key).Equals(false))
 						{
 							m_NewStartingPoints.Add(neigh_piece_key);
 						}
@@ -461,27 +455,23 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			foreach (int point in m_NewStartingPoints)
 			{
-				bool q = m_PiecesToCheckAround.ContainsKey(point);
-				if (q.Equals(false))
+				if (m_PiecesToCheckAround.ContainsKey(point).Equals(false))
 				{
 					m_PiecesToCheckAround.Add(point, false);
-					bool w = new_list.Contains(point);
-					if (w.Equals(false))
+					if (new_list.Contains(point).Equals(false))
 					{
 						new_list.Add(point);
 					}
 				}
 
-				bool t = m_PiecesToCheckAround[point];
-				if (t.Equals(false))
+				if (m_PiecesToCheckAround[point].Equals(false))
 				{
 					if (m_Grid[point].UpdateNeibghouringPieces(true) > 0)
 					{
 						m_PiecesToCheckAround[point] = true;
 						foreach (int neigh_piece_key in m_Grid[point].m_NeibghouringPieces)
 						{
-							bool e = new_list.Contains(neigh_piece_key);
-							if (e.Equals(false))
+							if (new_list.Contains(neigh_piece_key).Equals(false))
 							{
 								new_list.Add(neigh_piece_key);
 							}
@@ -496,11 +486,9 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 			// no neighbours of their own are left out.
 			foreach (int is_checked in m_PiecesToCheckAround.Keys)
 			{
-				bool y = m_PiecesToCollapse.ContainsKey(is_checked);
-				if (y.Equals(false))
+				if (m_PiecesToCollapse.ContainsKey(is_checked).Equals(false))
 				{
-					bool t = m_PiecesToCheckAround[is_checked];
-					if (t.Equals(true))
+					if (m_PiecesToCheckAround[is_checked].Equals(true))
 					{
 						m_PiecesToCollapse.Add(is_checked, m_Grid[is_checked]);
 					}
@@ -520,8 +508,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		
 		foreach (int new_point in new_list)
 		{
-			bool r = m_NewStartingPoints.Contains(new_point);
-			if (r.Equals(false))
+			if (m_NewStartingPoints.Contains(new_point).Equals(false))
 			{
 				m_NewStartingPoints.Add(new_point);
 			}
@@ -668,13 +655,11 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			if (piece.m_FirstSelectedFlag.Equals(true) || piece.m_SelectedFlag.Equals(true))
 			{
-				bool qflag = m_PiecesToCheckAround.ContainsKey(piece.m_PieceKey);
-				if (qflag.Equals(false))
+				if (m_PiecesToCheckAround.ContainsKey(piece.m_PieceKey).Equals(false))
 				{
 					m_PiecesToCheckAround.Add(piece.m_PieceKey, false);
 
-					bool iq = m_NewStartingPoints.Contains(piece.m_PieceKey);
-					if (iq.Equals(false))
+					if (m_NewStartingPoints.Contains(piece.m_PieceKey).Equals(false))
 					{
 						m_NewStartingPoints.Add(piece.m_PieceKey);
 					}
@@ -685,8 +670,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 					m_PiecesToCheckAround[piece.m_PieceKey] = true;
 					foreach (int neigh_piece_key in piece.m_NeibghouringPieces)
 					{
-						bool w = m_NewStartingPoints.Contains(neigh_piece_key);
-						if (w.Equals(false))
+						if (m_NewStartingPoints.Contains(neigh_piece_key).Equals(false))
 						{
 							m_NewStartingPoints.Add(neigh_piece_key);
 						}
@@ -704,27 +688,23 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			foreach (int point in m_NewStartingPoints)
 			{
-				bool q = m_PiecesToCheckAround.ContainsKey(point);
-				if (q.Equals(false))
+				if (m_PiecesToCheckAround.ContainsKey(point).Equals(false))
 				{
 					m_PiecesToCheckAround.Add(point, false);
-					bool w = new_list.Contains(point);
-					if (w.Equals(false))
+					if (new_list.Contains(point).Equals(false))
 					{
 						new_list.Add(point);
 					}
 				}
 
-				bool t = m_PiecesToCheckAround[point];
-				if (t.Equals(false))
+				if (m_PiecesToCheckAround[point].Equals(false))
 				{
 					if (m_Grid[point].UpdateNeibghouringPieces(true) > 0)
 					{
 						m_PiecesToCheckAround[point] = true;
 						foreach (int neigh_piece_key in m_Grid[point].m_NeibghouringPieces)
 						{
-							bool e = new_list.Contains(neigh_piece_key);
-							if (e.Equals(false))
+							if (new_list.Contains(neigh_piece_key).Equals(false))
 							{
 								new_list.Add(neigh_piece_key);
 							}
@@ -737,11 +717,9 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		{
 			foreach (int is_checked in m_PiecesToCheckAround.Keys)
 			{
-				bool y = m_PiecesToCollapse.ContainsKey(is_checked);
-				if (y.Equals(false))
+				if (m_PiecesToCollapse.ContainsKey(is_checked).Equals(false))
 				{
-					bool t = m_PiecesToCheckAround[is_checked];
-					if (t.Equals(true))
+					if (m_PiecesToCheckAround[is_checked].Equals(true))
 					{
 						m_PiecesToCollapse.Add(is_checked, m_Grid[is_checked]);
 					}
@@ -761,8 +739,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		
 		foreach (int new_point in new_list)
 		{
-			bool r = m_NewStartingPoints.Contains(new_point);
-			if (r.Equals(false))
+			if (m_NewStartingPoints.Contains(new_point).Equals(false))
 			{
 				m_NewStartingPoints.Add(new_point);
 			}
@@ -793,6 +770,5 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 	void Update()
 	{
-		int qTest = this.m_GameStateMachine.GetState();
 	}
 }
