@@ -93,9 +93,9 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 		Debug.Log("Awake");
 
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < g_Constants.g_NoRows; i++)
 		{
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < g_Constants.g_NoColumns; j++)
 			{
 				new_game_piece = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GamePiece"), Vector2.zero, Quaternion.identity);
 				// Keys join row and column digits, so row 0 gives 0..4 and row 2, column 3 gives
@@ -168,7 +168,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 			{
 				// Step length is 100 × smoothDeltaTime, so at 60 fps a piece moves about 1.67
 				// units per frame.
-				m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = Vector2.MoveTowards(m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position, t_DebugPos[i], 10.0f * Time.smoothDeltaTime * 10);
+				m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = Vector2.MoveTowards(m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position, t_DebugPos[i], g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * 10);
 				m_Grid[m_Grid.Keys.ElementAt(i)].CheckPosition();
 			}
 		}
@@ -203,9 +203,9 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		if (CheckGrid().Equals(false))
 		{
 			int key = -1;
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < g_Constants.g_NoRows; i++)
 			{
-				for (int j = 0; j < 5; j++)
+				for (int j = 0; j < g_Constants.g_NoColumns; j++)
 				{
 					int.TryParse(i.ToString() + j.ToString(), out key);
 					if (m_Grid.ContainsKey(key))
@@ -364,7 +364,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 				// here, but every key visited must already exist.
 				if (m_Grid[i] != null)
 				{
-					m_Grid[i].transform.position = Vector2.MoveTowards(m_Grid[i].transform.position ,m_GridPositions[i - 10],  10.0f * Time.smoothDeltaTime * 10);
+					m_Grid[i].transform.position = Vector2.MoveTowards(m_Grid[i].transform.position ,m_GridPositions[i - 10],  g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * 10);
 					m_Grid[i].m_PieceKey = i - 10;
 
 					// The cell swap only happens once the piece has reached its target position,
@@ -620,7 +620,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 			m_Position = false;
 
 			// Sound plays only when the stored preference value is exactly 1.
-			if (PlayerPrefs.GetInt("g_SoundKey") == 1)
+			if (PlayerPrefs.GetInt("g_SoundKey") == g_Constants.ON)
 			{
 				g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.m_SoundPlayerCollapse.Play();
 			}

@@ -60,7 +60,7 @@ public class GamePiece : MonoBehaviour
 	{
 		m_ReferenceManager = ReferenceManager.g_Instance;
 		m_GridManager = GameGridManager.g_Instance;
-		gameObject.transform.localScale = new Vector2(5.5f, 5.5f);
+		gameObject.transform.localScale = new Vector2(g_Constants.g_GamePieceScale, g_Constants.g_GamePieceScale);
 		m_SimpleColorPicker = Camera.main.GetComponent<SimpleColorPicker>();
 		m_Text = GetComponentInChildren<TextMesh>();
 		// The label takes the sprite's current order plus one before the sprite is moved to 95, so
@@ -224,7 +224,7 @@ public class GamePiece : MonoBehaviour
 			// pieces arrive about as soon as near ones.
 			transform.position = Vector2.MoveTowards(transform.position,
 													 m_GridManager.GetGamePiecePositions()[t_key2],
-													 10 * Time.smoothDeltaTime * Vector2.Distance(m_GridManager.GetGamePiecePositions()[m_PieceKey],
+													 g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * Vector2.Distance(m_GridManager.GetGamePiecePositions()[m_PieceKey],
 													 											  m_GridManager.GetGamePiecePositions()[m_CollapsePointID]));
 		}
 		else

@@ -13,7 +13,7 @@ using System.Xml;
 public class GameStateMachine : BasicStateMachine
 {
 // class fields
-	private int m_GameMode = 0;		
+	private int m_GameMode = g_Constants.MODE_NORMAL;		
 	/// <summary>
 	/// Holds the label whose text is the running score. GetScore and the collapse step parse this
 	/// text back to an int, so it must only ever hold digits.
@@ -61,7 +61,7 @@ public class GameStateMachine : BasicStateMachine
 	/// Highest piece level reached in the current game. It starts at 4 and only rises by one per
 	/// collapse that beats it. It picks which XML block LoadSpawningChance reads.
 	/// </summary>
-	private int m_MaxLevel = 4;
+	private int m_MaxLevel = g_Constants.g_MaximumStartingPieceLevel;
 	
 	public GameGridManager m_GameGridManager;
 	public ReferenceManager m_ReferenceManager;
@@ -122,7 +122,7 @@ public class GameStateMachine : BasicStateMachine
         public override void Update()
         {
 		///Enable sound after init awake
-		if(PlayerPrefs.GetInt ("g_MusicKey") == 1 //music should be ON
+		if(PlayerPrefs.GetInt ("g_MusicKey") == g_Constants.ON //music should be ON
 			&& m_MusicPlayer != null
 			&& !m_MusicPlayer.isPlaying)
 		{
@@ -131,7 +131,7 @@ public class GameStateMachine : BasicStateMachine
 			m_MusicPlayer.Play();
 		}
 		
-		if(PlayerPrefs.GetInt ("g_MusicKey") == 0 //music should be OFF
+		if(PlayerPrefs.GetInt ("g_MusicKey") == g_Constants.OFF //music should be OFF
 			&& m_MusicPlayer != null
 			&& m_MusicPlayer.isPlaying)
 		{
@@ -162,7 +162,7 @@ public class GameStateMachine : BasicStateMachine
 	/// </summary>
 	public void ResetMaxLevel()
 	{
-		m_MaxLevel = 4;
+		m_MaxLevel = g_Constants.g_MaximumStartingPieceLevel;
 	}
 	
 	
@@ -482,7 +482,7 @@ public class GameStateMachine : BasicStateMachine
 		GameObject options = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "OptionsScreen");
 		if(!PlayerPrefs.HasKey("g_SoundKey"))
 		{
-			PlayerPrefs.SetInt("g_SoundKey", 1);
+			PlayerPrefs.SetInt("g_SoundKey", g_Constants.ON);
 			options.transform.FindChild("SoundOn").gameObject.SetActive(true);
 			options.transform.FindChild("SoundOff").gameObject.SetActive(false);
 		}
@@ -491,16 +491,16 @@ public class GameStateMachine : BasicStateMachine
 			// Values other than 0 or 1 match no case and leave both buttons as they are.
 			switch(PlayerPrefs.GetInt("g_SoundKey"))
 			{
-				case 1:
+				case g_Constants.ON:
 				{
-					PlayerPrefs.SetInt("g_SoundKey", 1);
+					PlayerPrefs.SetInt("g_SoundKey", g_Constants.ON);
 					options.transform.FindChild("SoundOn").gameObject.SetActive(true);
 					options.transform.FindChild("SoundOff").gameObject.SetActive(false);
 					break;
 				}
-				case 0:
+				case g_Constants.OFF:
 				{
-					PlayerPrefs.SetInt("g_SoundKey", 0);
+					PlayerPrefs.SetInt("g_SoundKey", g_Constants.OFF);
 					options.transform.FindChild("SoundOff").gameObject.SetActive(true);
 					options.transform.FindChild("SoundOn").gameObject.SetActive(false);
 					break;
@@ -519,7 +519,7 @@ public class GameStateMachine : BasicStateMachine
 		GameObject options = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "OptionsScreen");
 		if(!PlayerPrefs.HasKey("g_SoundKey"))
 		{
-			PlayerPrefs.SetInt("g_SoundKey", 1);
+			PlayerPrefs.SetInt("g_SoundKey", g_Constants.ON);
 			options.transform.FindChild("SoundOn").gameObject.SetActive(true);
 			options.transform.FindChild("SoundOff").gameObject.SetActive(false);
 		}
@@ -527,16 +527,16 @@ public class GameStateMachine : BasicStateMachine
 		{
 			switch(PlayerPrefs.GetInt("g_SoundKey"))
 			{
-				case 1:
+				case g_Constants.ON:
 				{
-					PlayerPrefs.SetInt("g_SoundKey", 0);
+					PlayerPrefs.SetInt("g_SoundKey", g_Constants.OFF);
 					options.transform.FindChild("SoundOn").gameObject.SetActive(false);
 					options.transform.FindChild("SoundOff").gameObject.SetActive(true);
 					break;
 				}
-				case 0:
+				case g_Constants.OFF:
 				{
-					PlayerPrefs.SetInt("g_SoundKey", 1);
+					PlayerPrefs.SetInt("g_SoundKey", g_Constants.ON);
 					options.transform.FindChild("SoundOff").gameObject.SetActive(false);
 					options.transform.FindChild("SoundOn").gameObject.SetActive(true);
 					break;
@@ -555,7 +555,7 @@ public class GameStateMachine : BasicStateMachine
 		GameObject options = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "OptionsScreen");
 		if(!PlayerPrefs.HasKey("g_MusicKey"))
 		{
-			PlayerPrefs.SetInt("g_MusicKey", 1);
+			PlayerPrefs.SetInt("g_MusicKey", g_Constants.ON);
 			options.transform.FindChild("MusicOn").gameObject.SetActive(true);
 			options.transform.FindChild("MusicOff").gameObject.SetActive(false);
 		}
@@ -563,16 +563,16 @@ public class GameStateMachine : BasicStateMachine
 		{
 			switch(PlayerPrefs.GetInt("g_MusicKey"))
 			{
-				case 1:
+				case g_Constants.ON:
 				{
-					PlayerPrefs.SetInt("g_MusicKey", 1);
+					PlayerPrefs.SetInt("g_MusicKey", g_Constants.ON);
 					options.transform.FindChild("MusicOn").gameObject.SetActive(true);
 					options.transform.FindChild("MusicOff").gameObject.SetActive(false);
 					break;
 				}
-				case 0:
+				case g_Constants.OFF:
 				{
-					PlayerPrefs.SetInt("g_MusicKey", 0);
+					PlayerPrefs.SetInt("g_MusicKey", g_Constants.OFF);
 					options.transform.FindChild("MusicOff").gameObject.SetActive(true);
 					options.transform.FindChild("MusicOn").gameObject.SetActive(false);
 					break;
@@ -591,7 +591,7 @@ public class GameStateMachine : BasicStateMachine
 		GameObject options = (GameObject)m_ReferenceManager.m_MenuScreenObjects.Find (obj => obj.name == "OptionsScreen");
 		if(!PlayerPrefs.HasKey("g_MusicKey"))
 		{
-			PlayerPrefs.SetInt("g_MusicKey", 1);
+			PlayerPrefs.SetInt("g_MusicKey", g_Constants.ON);
 			options.transform.FindChild("MusicOn").gameObject.SetActive(true);
 			options.transform.FindChild("MusicOff").gameObject.SetActive(false);
 		}
@@ -599,16 +599,16 @@ public class GameStateMachine : BasicStateMachine
 		{
 			switch(PlayerPrefs.GetInt("g_MusicKey"))
 			{
-				case 1:
+				case g_Constants.ON:
 				{
-					PlayerPrefs.SetInt("g_MusicKey", 0);
+					PlayerPrefs.SetInt("g_MusicKey", g_Constants.OFF);
 					options.transform.FindChild("MusicOn").gameObject.SetActive(false);
 					options.transform.FindChild("MusicOff").gameObject.SetActive(true);
 					break;
 				}
-				case 0:
+				case g_Constants.OFF:
 				{
-					PlayerPrefs.SetInt("g_MusicKey", 1);
+					PlayerPrefs.SetInt("g_MusicKey", g_Constants.ON);
 					options.transform.FindChild("MusicOff").gameObject.SetActive(false);
 					options.transform.FindChild("MusicOn").gameObject.SetActive(true);
 					break;
@@ -659,7 +659,7 @@ public class GameStateMachine : BasicStateMachine
 	private void UpdateArcadeTimerAnimation()
 	{
 		//Timer represented by a green turning red circled image
-		m_ArcadeTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/180.0f);	
+		m_ArcadeTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/g_Constants.g_ArcadeTimer);	
 		if( m_ArcadeTimer.fillAmount >= 0.5f )
 		{
 			m_ArcadeTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_ArcadeTimer.fillAmount - 0.5f) * 2.0f);
@@ -682,7 +682,7 @@ public class GameStateMachine : BasicStateMachine
 	/// </summary>
 	private void UpdateFlashTimerAnimation()
 	{
-		m_FlashTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/2.0f);
+		m_FlashTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/g_Constants.g_FlashTimer);
 		if( m_FlashTimer.fillAmount >= 0.5f )
 		{
 			m_FlashTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_FlashTimer.fillAmount - 0.5f) * 2.0f);
@@ -899,11 +899,11 @@ public class GameStateMachine : BasicStateMachine
 				// countdown.
 				switch(m_GameMode)
 				{
-					case 0:
+					case g_Constants.MODE_NORMAL:
 					{
 						break;
 					}
-					case 1:
+					case g_Constants.MODE_ARCADE:
 					{
 						m_Timer = UpdateTimers (m_Timer, 0.0f);
 					
@@ -925,13 +925,13 @@ public class GameStateMachine : BasicStateMachine
 							SetGameplayFlag(false);
 							//Game reset here
 							ClearSpawningchance();
-							SetMaxLevel(4);
+							SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
 							//...................
 							SetState(STATE_GAMEOVER);
 						}
 						break;	
 					}
-					case 2:
+					case g_Constants.MODE_FLASH:
 					{	
 						m_Timer = UpdateTimers (m_Timer, 0.0f);
 					
@@ -949,7 +949,7 @@ public class GameStateMachine : BasicStateMachine
 							SetGameplayFlag(false);
 							//Game reset here
 							ClearSpawningchance();
-							SetMaxLevel(4);
+							SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
 							//...................
 							SetState(STATE_GAMEOVER);
 						}
@@ -968,11 +968,11 @@ public class GameStateMachine : BasicStateMachine
 				//Time sensitive timers
 				switch(m_GameMode)
 				{
-					case 0:
+					case g_Constants.MODE_NORMAL:
 					{
 						break;
 					}
-					case 1:
+					case g_Constants.MODE_ARCADE:
 					{
 						m_Timer = UpdateTimers (m_Timer, 0.0f);
 					
@@ -990,13 +990,13 @@ public class GameStateMachine : BasicStateMachine
 							SetGameplayFlag(false);
 							//Game reset here
 							ClearSpawningchance();
-							SetMaxLevel(4);
+							SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
 							//...................
 							SetState(STATE_GAMEOVER);
 						}
 						break;	
 					}
-					case 2:
+					case g_Constants.MODE_FLASH:
 					{	
 						m_Timer = UpdateTimers (m_Timer, 0.0f);
 					
@@ -1014,7 +1014,7 @@ public class GameStateMachine : BasicStateMachine
 							SetGameplayFlag(false);
 							//Game reset here
 							ClearSpawningchance();
-							SetMaxLevel(4);
+							SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
 							//...................
 							SetState(STATE_GAMEOVER);
 						}
@@ -1038,7 +1038,7 @@ public class GameStateMachine : BasicStateMachine
 					if(m_GameGridManager.m_ResetGridFlag == true)
 					{
 						//reset gameplay flag to false; gameplay started -> ...
-						if(GetGameMode() == 2) 
+						if(GetGameMode() == g_Constants.MODE_FLASH) 
 						{
 							SetGameplayFlag(false);
 						}
@@ -1668,7 +1668,7 @@ public class GameStateMachine : BasicStateMachine
 				// starts. A non-false gameplay flag means this entry is part of a running game.
 				if (!m_GameplayFlag) {
 					switch (m_GameMode) {
-					case 0:
+					case g_Constants.MODE_NORMAL:
 						if (bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
 							bkg.transform.FindChild ("TimerImage").gameObject.SetActive (false);
 						}	
@@ -1679,9 +1679,9 @@ public class GameStateMachine : BasicStateMachine
 	
 						break;
 	
-					case 1:
+					case g_Constants.MODE_ARCADE:
 						// Arcade mode: 180 s, shown as "03:00".
-						m_Timer = 180.0f;
+						m_Timer = g_Constants.g_ArcadeTimer;
 						m_ReferenceManager.m_TimerDisplay.gameObject.SetActive (true);
 						
 						if (!bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
@@ -1693,9 +1693,9 @@ public class GameStateMachine : BasicStateMachine
 						}
 						break;
 	
-					case 2:
+					case g_Constants.MODE_FLASH:
 						// Flash mode: 2 s, refilled after each move through STATE_POPULATE.
-						m_Timer = 2.0f;
+						m_Timer = g_Constants.g_FlashTimer;
 											
 						if (bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
 							bkg.transform.FindChild ("TimerImage").gameObject.SetActive (false);
@@ -1801,7 +1801,7 @@ public class GameStateMachine : BasicStateMachine
 					}
 					
 					//hide the arcade timer behind the options
-					if(m_GameMode == 1)
+					if(m_GameMode == g_Constants.MODE_ARCADE)
 					{
 						GameObject bkg = (GameObject)m_ReferenceManager.m_GameScreenObjects.Find (obj => obj.name == "GameBkg");
 						if(bkg.transform.FindChild("TimerImage").gameObject.activeSelf)
@@ -1833,7 +1833,7 @@ public class GameStateMachine : BasicStateMachine
 					// paused game keeps its remaining time.
 					if (!m_GameplayFlag) {
 						switch (m_GameMode) {
-						case 0:
+						case g_Constants.MODE_NORMAL:
 							if (bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
 								bkg.transform.FindChild ("TimerImage").gameObject.SetActive (false);
 							}	
@@ -1844,8 +1844,8 @@ public class GameStateMachine : BasicStateMachine
 	
 							break;
 	
-						case 1:
-							m_Timer = 180.0f;
+						case g_Constants.MODE_ARCADE:
+							m_Timer = g_Constants.g_ArcadeTimer;
 							
 							if (!bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
 								bkg.transform.FindChild ("TimerImage").gameObject.SetActive (true);
@@ -1856,8 +1856,8 @@ public class GameStateMachine : BasicStateMachine
 							}
 							break;
 	
-						case 2:
-							m_Timer = 2.0f;
+						case g_Constants.MODE_FLASH:
+							m_Timer = g_Constants.g_FlashTimer;
 												
 							if (bkg.transform.FindChild ("TimerImage").gameObject.activeSelf) {
 								bkg.transform.FindChild ("TimerImage").gameObject.SetActive (false);
@@ -1946,18 +1946,18 @@ public class GameStateMachine : BasicStateMachine
 				{
 					switch(m_GameMode)
 					{
-						case 0:
+						case g_Constants.MODE_NORMAL:
 						{
 							break;
 						}
-						case 1:
+						case g_Constants.MODE_ARCADE:
 						{
-							m_Timer = 180.0f;
+							m_Timer = g_Constants.g_ArcadeTimer;
 							break;
 						}
-						case 2:
+						case g_Constants.MODE_FLASH:
 						{
-							m_Timer = 2.0f;
+							m_Timer = g_Constants.g_FlashTimer;
 							break;
 						}
 					}

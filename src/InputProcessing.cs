@@ -82,7 +82,7 @@ public class InputProcessing : MonoBehaviour
 								    m_GameGridManager.GetGamePieces()[el.Key].UpdatePieceColor();
 								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_PIECE_SELECTED);
 								
-								    if(PlayerPrefs.GetInt("g_SoundKey") ==1)
+								    if(PlayerPrefs.GetInt("g_SoundKey") == g_Constants.ON)
 								    {
 									    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.m_SoundPlayerSelect.Play ();
 								    }
@@ -122,7 +122,7 @@ public class InputProcessing : MonoBehaviour
 								    m_GameGridManager.GetGamePieces()[el.Key].UpdatePieceColor();
 								    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.SetState(g_Constants.GAME_STATE_PIECE_SELECTED);
 									
-								    if(PlayerPrefs.GetInt("g_SoundKey") ==1)
+								    if(PlayerPrefs.GetInt("g_SoundKey") == g_Constants.ON)
 								    {
 									    g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.m_SoundPlayerSelect.Play ();
 								    }

@@ -94,7 +94,7 @@ public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
 
     public void SetStatePlay()
     {
-        m_TheStateMachine.SetGameMode(0);
+        m_TheStateMachine.SetGameMode(g_Constants.MODE_NORMAL);
         m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
@@ -111,8 +111,8 @@ public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
 
         g_SingletonMonoBehaviour<GameGridManager>.g_Instance.GetGamePieces().Clear();
         m_TheStateMachine.SetGameplayFlag(false);
-        m_TheStateMachine.SetGameMode(0);
-        m_TheStateMachine.SetMaxLevel(4);
+        m_TheStateMachine.SetGameMode(g_Constants.MODE_NORMAL);
+        m_TheStateMachine.SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
         m_TheStateMachine.ClearSpawningchance();
 
         m_TheStateMachine.SetState(g_Constants.GAME_STATE_TITLE);
@@ -152,7 +152,7 @@ public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
 
         switch (m)
         {
-            case 0:
+            case g_Constants.MODE_NORMAL:
                 m_TheStateMachine.SetGameplayFlag(false);
                 break;
         }
@@ -178,22 +178,22 @@ public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
         g_SingletonMonoBehaviour<GameGridManager>.g_Instance.GetGamePieces().Clear();
         m_TheStateMachine.SetGameplayFlag(false);
         m_TheStateMachine.ClearSpawningchance();
-        m_TheStateMachine.SetMaxLevel(4);
+        m_TheStateMachine.SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
 
         m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     public void StartArcadeMode()
     {
-        m_TheStateMachine.SetGameMode(1);
-        m_TheStateMachine.SetMaxLevel(4);
+        m_TheStateMachine.SetGameMode(g_Constants.MODE_ARCADE);
+        m_TheStateMachine.SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
         m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
     public void StartFlashMode()
     {
-        m_TheStateMachine.SetGameMode(2);
-        m_TheStateMachine.SetMaxLevel(4);
+        m_TheStateMachine.SetGameMode(g_Constants.MODE_FLASH);
+        m_TheStateMachine.SetMaxLevel(g_Constants.g_MaximumStartingPieceLevel);
         m_TheStateMachine.SetState(g_Constants.GAME_STATE_GENERATE_PIECES);
     }
 
