@@ -8,20 +8,20 @@ public class CameraSetup : MonoBehaviour
     {
         //Sets a mathmatical comparison resolution size which allows the game to perform
         //optimally on multiple devices.
-        float xRatio = 1536;
-        float yRatio = 2048;
+        float referenceWidth = 1536;
+        float referenceHeight = 2048;
         int ppu = 100;
 
-        float cameraHeight = xRatio / yRatio;
+        float referenceAspectRatio = referenceWidth / referenceHeight;
         float windowAspectRatio = (float)Screen.width / Screen.height;
 
         //need to scale ortho size
-        if (windowAspectRatio >= cameraHeight)
-            Camera.main.orthographicSize = yRatio / 2 / ppu;
+        if (windowAspectRatio >= referenceAspectRatio)
+            Camera.main.orthographicSize = referenceHeight / 2 / ppu;
         else
         {
-            float differenceInSize = cameraHeight / windowAspectRatio;
-            Camera.main.orthographicSize = yRatio / 2 / ppu * differenceInSize;
+            float differenceInSize = referenceAspectRatio / windowAspectRatio;
+            Camera.main.orthographicSize = referenceHeight / 2 / ppu * differenceInSize;
         }
 
         g_SingletonMonoBehaviour<GameStateMachine>.g_Instance.InitStateMachine();      

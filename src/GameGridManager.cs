@@ -10,7 +10,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 	Dictionary<int, Vector2> m_GridPositions = new Dictionary<int, Vector2>();
 
 	public GameStateMachine m_GameStateMachine;
-	public List<Vector2> t_DebugPos = new List<Vector2>();
+	public List<Vector2> m_WorldPiecePositions = new List<Vector2>();
 	public Dictionary<int, bool> m_PiecesToCheckAround = new Dictionary<int, bool>();
 	public List<int> m_NewStartingPoints = new List<int>();
 	public Dictionary<int, GamePiece> m_PiecesToCollapse = new Dictionary<int, GamePiece>();
@@ -120,11 +120,11 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 	public void GeneratePiecePositions()
 	{
 		m_GridPositions.Clear();
-		t_DebugPos.Clear();
+		m_WorldPiecePositions.Clear();
 
 		for (int i = 0; i < g_Constants.g_PiecePositions.Length; i++)
 		{
-			t_DebugPos.Add(Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[i]));
+			m_WorldPiecePositions.Add(Camera.main.ScreenToWorldPoint(g_Constants.g_PiecePositions[i]));
 		}
 
 		int index = 0;
@@ -140,7 +140,7 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 	//places the pieces in position
 	public void PlacePieces()
 	{
-		for (int i = 0; i < t_DebugPos.Count; i++)
+		for (int i = 0; i < m_WorldPiecePositions.Count; i++)
 		{
 			// ElementAt(i) assumes the grid holds at least as many keys as there are screen
 			// positions; fewer keys would throw.
@@ -150,11 +150,11 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 				{
 					// Pieces not yet home start 10 world units above their slot so MoveHome can
 					// slide them down.
-					m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = t_DebugPos[i] + new Vector2(0, 10);
+					m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = m_WorldPiecePositions[i] + new Vector2(0, 10);
 				}
 				else
 				{
-					m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = t_DebugPos[i];
+					m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = m_WorldPiecePositions[i];
 				}
 			}
 		}
@@ -162,13 +162,13 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 	public void MoveHome()
 	{
-		for (int i = 0; i < t_DebugPos.Count; i++)
+		for (int i = 0; i < m_WorldPiecePositions.Count; i++)
 		{
 			if (m_Grid.ContainsKey(m_Grid.Keys.ElementAt(i)))
 			{
 				// Step length is 100 × smoothDeltaTime, so at 60 fps a piece moves about 1.67
 				// units per frame.
-				m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = Vector2.MoveTowards(m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position, t_DebugPos[i], g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * 10);
+				m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position = Vector2.MoveTowards(m_Grid[m_Grid.Keys.ElementAt(i)].gameObject.transform.position, m_WorldPiecePositions[i], g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * 10);
 				m_Grid[m_Grid.Keys.ElementAt(i)].CheckPosition();
 			}
 		}
@@ -286,29 +286,29 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 		// Each level's count is compared with 25 times how often that level appears in the
 		// spawning list; with one entry for level 1, the grid fails only when all 25 pieces are
 		// level 1.
-		int temp = 25;
+		int cell_count = 25;
 
 		int count_type_1 = temp_list.FindAll(obj => obj.m_PieceLevel.Equals(1)).Count; 
 		int count_type_2 = temp_list.FindAll(obj => obj.m_PieceLevel.Equals(2)).Count; 
 		int count_type_3 = temp_list.FindAll(obj => obj.m_PieceLevel.Equals(3)).Count; 
 		int count_type_4 = temp_list.FindAll(obj => obj.m_PieceLevel.Equals(4)).Count; 
 				
-		if (count_type_1 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 1).Count * temp)
+		if (count_type_1 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 1).Count * cell_count)
 		{
 			return false;
 		}
 
-		if (count_type_2 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 2).Count * temp)
+		if (count_type_2 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 2).Count * cell_count)
 		{
 			return false;
 		}
 
-		if (count_type_3 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 3).Count * temp)
+		if (count_type_3 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 3).Count * cell_count)
 		{
 			return false;
 		}
 		
-		if (count_type_4 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 4).Count * temp)
+		if (count_type_4 >= m_GameStateMachine.GetSpawningChance().FindAll(x => x == 4).Count * cell_count)
 		{
 			return false;
 		}
@@ -336,9 +336,9 @@ public class GameGridManager : g_SingletonMonoBehaviour<GameGridManager>
 
 		// New pieces are stored after the loop because assigning into m_Grid while enumerating it
 		// would break the enumerator.
-		foreach(int pieces in new_piece.Keys)
+		foreach(int key in new_piece.Keys)
 		{
-			m_Grid[pieces] = new_piece[pieces];
+			m_Grid[key] = new_piece[key];
 		}
 		// PlacePieces sets new pieces 10 units above their slot, since a fresh piece is not yet
 		// home.

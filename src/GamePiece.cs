@@ -191,13 +191,13 @@ public class GamePiece : MonoBehaviour
 		t_closer_distances.Sort();
 		
 		// With no nearer neighbour, the target is the collapse point itself.
-		int t_key2 = m_CollapsePointID;
+		int t_target_key = m_CollapsePointID;
 		
 		if(t_closer_distances.Count > 0)
 		{
 			// Takes the first entry whose distance equals the smallest one. On a tie, dictionary
 			// order decides which neighbour is used.
-			t_key2 = t_distances_and_ids.FirstOrDefault(x => x.Value == t_closer_distances[0]).Key;
+			t_target_key = t_distances_and_ids.FirstOrDefault(x => x.Value == t_closer_distances[0]).Key;
 			
 		}
 		else
@@ -216,14 +216,14 @@ public class GamePiece : MonoBehaviour
 			
 		}
 		
-		if((Vector2)transform.position != m_GridManager.GetGamePiecePositions()[t_key2])
+		if((Vector2)transform.position != m_GridManager.GetGamePiecePositions()[t_target_key])
 		{
 			// This advances one step per call, so it must be called every frame until the piece
 			// arrives. The speed scales with the distance from the home slot to the collapse
 			// point. For example, a distance of 3 gives 10 * 3 = 30 units per second, so far
 			// pieces arrive about as soon as near ones.
 			transform.position = Vector2.MoveTowards(transform.position,
-													 m_GridManager.GetGamePiecePositions()[t_key2],
+													 m_GridManager.GetGamePiecePositions()[t_target_key],
 													 g_Constants.g_AnimationSpeed * Time.smoothDeltaTime * Vector2.Distance(m_GridManager.GetGamePiecePositions()[m_PieceKey],
 													 											  m_GridManager.GetGamePiecePositions()[m_CollapsePointID]));
 		}
@@ -232,8 +232,8 @@ public class GamePiece : MonoBehaviour
 			// On arrival the piece takes over the stepping stone's key and sits exactly on it, since
 			// the collapse check compares positions exactly. Later calls then measure from there and
 			// move on toward the collapse point.
-			m_PieceKey = t_key2;
-			transform.position = m_GridManager.GetGamePiecePositions()[t_key2];
+			m_PieceKey = t_target_key;
+			transform.position = m_GridManager.GetGamePiecePositions()[t_target_key];
 			
 			GetComponent<Renderer>().enabled = false;
 			GetComponentInChildren<TextMesh>().GetComponent<Renderer>().enabled = false;
@@ -289,8 +289,8 @@ public class GamePiece : MonoBehaviour
 			GetComponentInChildren<TextMesh>().GetComponent<Renderer>().sortingOrder = 104;
 		}
 		
-		var t_color_key = Color.black;
-		var t_color_cap = Color.black;
+		var t_piece_color = Color.black;
+		var t_label_color = Color.black;
 		
 		// The label shows the raw level number.
 		m_Text.text = m_PieceLevel.ToString();
@@ -316,63 +316,63 @@ public class GamePiece : MonoBehaviour
 		switch(m_PieceLevel)
 		{
 			case 1:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel1;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel1; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel1;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel1; break;
 			
 			case 2:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel2;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel2; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel2;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel2; break;
 			
 			case 3:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel3;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel3; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel3;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel3; break;
 			
 			case 4:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel4;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel4; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel4;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel4; break;
 			
 			case 5:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel5;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel5; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel5;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel5; break;
 			
 			case 6:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel6;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel6; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel6;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel6; break;
 			
 			case 7:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel7;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel7; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel7;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel7; break;
 			
 			case 8:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel8;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel8; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel8;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel8; break;
 			
 			case 9:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel9;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel9; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel9;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel9; break;
 			
 			case 10:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel10;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel10; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel10;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel10; break;
 			
 			case 11:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel11;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel11; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel11;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel11; break;
 			
 			case 12:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel14;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel14; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel14;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel14; break;
 			
 			case 13:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel13;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel13; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel13;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel13; break;
 			
 			case 14:
-				t_color_key = m_SimpleColorPicker.m_ColorUnselectedLevel12;
-				t_color_cap = m_SimpleColorPicker.m_ColorSelectedLevel12; break;
+				t_piece_color = m_SimpleColorPicker.m_ColorUnselectedLevel12;
+				t_label_color = m_SimpleColorPicker.m_ColorSelectedLevel12; break;
 		}
 		
-		GetComponent<SpriteRenderer>().color = t_color_key;
-		GetComponentInChildren<TextMesh>().color = t_color_cap;
+		GetComponent<SpriteRenderer>().color = t_piece_color;
+		GetComponentInChildren<TextMesh>().color = t_label_color;
 	}
 }

@@ -801,7 +801,7 @@ public class GameStateMachine : BasicStateMachine
 					// Placement happens only once the piece count equals the position count.
 					// m_HomeFlag is cleared so STATE_INIT_MOVEHOME keeps calling MoveHome until
 					// the grid manager sets it again.
-					if(m_GameGridManager.GetGamePieces().Count.Equals(m_GameGridManager.t_DebugPos.Count))
+					if(m_GameGridManager.GetGamePieces().Count.Equals(m_GameGridManager.m_WorldPiecePositions.Count))
 					{
 						m_GameGridManager.PlacePieces();
 						m_GameGridManager.m_HomeFlag = false;
@@ -2437,10 +2437,10 @@ public class GameStateMachine : BasicStateMachine
 			{
 				// Index 1 of m_MenuScreenObjects is hidden on leaving the title, so that list
 				// order must be kept.
-				GameObject modes = (GameObject)m_ReferenceManager.m_MenuScreenObjects[1];
-					if(modes.activeSelf)
+				GameObject menu = (GameObject)m_ReferenceManager.m_MenuScreenObjects[1];
+					if(menu.activeSelf)
 					{
-						modes.SetActive(false);
+						menu.SetActive(false);
 					}
 				break;
 			}
@@ -2465,10 +2465,10 @@ public class GameStateMachine : BasicStateMachine
 			
 			case STATE_GAMEPLAY_MENU:
 			{
-				GameObject restart = (GameObject)m_ReferenceManager.m_GameScreenObjects.Find (obj => obj.name == "GameBkg");
-				if(!restart.activeSelf)
+				GameObject bkg = (GameObject)m_ReferenceManager.m_GameScreenObjects.Find (obj => obj.name == "GameBkg");
+				if(!bkg.activeSelf)
 				{
-					restart.SetActive(true);
+					bkg.SetActive(true);
 				}
 				//enable all gp objects displayed from previous round
 				foreach (GamePiece p in m_GameGridManager.GetGamePieces().Values)
