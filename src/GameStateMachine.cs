@@ -428,8 +428,7 @@ public class GameStateMachine : BasicStateMachine
 	/// </summary>
 	private float UpdateTimers(float given_timer, float reset_value)
 	{
-		float deltatime = Time.deltaTime;
-		given_timer -= deltatime;
+		given_timer -= Time.deltaTime;
 
 		if( given_timer <= 0.0f )
 		{
@@ -662,11 +661,11 @@ public class GameStateMachine : BasicStateMachine
 		m_ArcadeTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/g_Constants.g_ArcadeTimer);	
 		if( m_ArcadeTimer.fillAmount >= 0.5f )
 		{
-			m_ArcadeTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_ArcadeTimer.fillAmount - 0.5f) * 2.0f);
+			m_ArcadeTimer.color = Color.Lerp(Color.yellow, Color.green, (m_ArcadeTimer.fillAmount - 0.5f) * 2.0f);
 		}
 		else 
 		{
-			m_ArcadeTimer.GetComponent<Image>().color = Color.Lerp(Color.red, Color.yellow, m_ArcadeTimer.fillAmount*4.0f);
+			m_ArcadeTimer.color = Color.Lerp(Color.red, Color.yellow, m_ArcadeTimer.fillAmount*4.0f);
 		}
 		
 		//Timer displays time in minutes and seconds
@@ -685,11 +684,11 @@ public class GameStateMachine : BasicStateMachine
 		m_FlashTimer.fillAmount = Mathf.Lerp(0, 1, m_Timer/g_Constants.g_FlashTimer);
 		if( m_FlashTimer.fillAmount >= 0.5f )
 		{
-			m_FlashTimer.GetComponent<Image>().color = Color.Lerp(Color.yellow, Color.green, (m_FlashTimer.fillAmount - 0.5f) * 2.0f);
+			m_FlashTimer.color = Color.Lerp(Color.yellow, Color.green, (m_FlashTimer.fillAmount - 0.5f) * 2.0f);
 		}
 		else 
 		{
-			m_FlashTimer.GetComponent<Image>().color = Color.Lerp(Color.red, Color.yellow, m_FlashTimer.fillAmount*4.0f);
+			m_FlashTimer.color = Color.Lerp(Color.red, Color.yellow, m_FlashTimer.fillAmount*4.0f);
 		}
 	}
 	

@@ -79,7 +79,7 @@ public class GooglePlayBehaviour: MonoBehaviour{
             if (!success)
             {
                 print("POSTED !OK");
-                print("YOUR_APP_ID".ToString());
+                print("YOUR_APP_ID");
                 print(GameInfo.ApplicationIdInitialized());
             }
             else if(success == true){

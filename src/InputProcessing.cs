@@ -139,7 +139,7 @@ public class InputProcessing : MonoBehaviour
 			}
 			
 			// Collapsing: a tap on a selected piece in m_PiecesToCollapse becomes the collapse
-			// point; a tap on any other piece cancels via P_PIECE_REMOVE.
+			// point; a tap on any other piece cancels via GAME_STATE_RESET_SELECTION.
 			case g_Constants.GAME_STATE_WAIT_FOR_RES_OR_COL:
 			{
 			 

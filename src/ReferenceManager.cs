@@ -148,9 +148,7 @@ public class ReferenceManager : g_SingletonMonoBehaviour<ReferenceManager>
 
     public void Resume()
     {
-        int m = m_TheStateMachine.GetGameMode();
-
-        switch (m)
+        switch (m_TheStateMachine.GetGameMode())
         {
             case g_Constants.MODE_NORMAL:
                 m_TheStateMachine.SetGameplayFlag(false);
