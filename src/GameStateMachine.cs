@@ -191,9 +191,9 @@ public class GameStateMachine : BasicStateMachine
 		
         XmlNode spawningChanceRoot = document.SelectSingleNode("spawningChance");
 		// Unparsable attribute or item text leaves TryParse output at 0. A bad "value" then
-		// matches level 4's "t <= 4" test, and a bad item adds a 0 to the list.
-		int t = -1;
-		int i = -1;
+		// matches level 4's "target <= 4" test, and a bad item adds a 0 to the list.
+		int target = -1;
+		int level = -1;
 		foreach (XmlNode spawningChanceRootValues in spawningChanceRoot.ChildNodes)
 		{
 			//Find right target
@@ -204,15 +204,15 @@ public class GameStateMachine : BasicStateMachine
 				// twelve entries.
 				case 4:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t <= m_MaxLevel )
+					if( target <= m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
@@ -220,141 +220,141 @@ public class GameStateMachine : BasicStateMachine
 				// above 14 match no case and add nothing, leaving the list as it was.
 				case 5:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{	
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 6:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 7:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{	
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 8:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 9:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 10:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 11:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 12:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 13:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
 				case 14:
 					//Find out is the current node our target
-					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out t);
+					int.TryParse(spawningChanceRootValues.Attributes.GetNamedItem("value").Value, out target);
 					
-					if( t == m_MaxLevel )
+					if( target == m_MaxLevel )
 					{
 						//Get values that belong to this target
 						foreach (XmlNode item in spawningChanceRootValues.ChildNodes)
 						{
-							int.TryParse(item.InnerText, out i);
-							m_SpawningChance.Add(i);
+							int.TryParse(item.InnerText, out level);
+							m_SpawningChance.Add(level);
 						}
 					}
 					break;
